@@ -1,0 +1,24 @@
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+
+using System;
+using System.Windows;
+
+namespace BrareTra.RALNOTEC.BootstrapUI.Strategies
+{
+    internal class PAEStrategy : BaseStrategy
+    {
+        #region Methods
+        public override void Run()
+        {
+            Version piVersion = _installConfig.PAWVersion;
+            string paVersion = String.Format("v{0}.{1}.{2}", piVersion.Major, piVersion.Minor, piVersion.Build);
+
+            string message = String.Format(Resources.Prerequisite.PAEExistsVersion, paVersion);
+
+            ShowMessage(message, MessageBoxButton.OK);
+
+            InfiniteBootstrap.BootstrapperDispatcher.InvokeShutdown();
+        }
+        #endregion
+    }
+}
