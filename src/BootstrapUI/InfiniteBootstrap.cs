@@ -5,6 +5,8 @@ using System.Windows.Threading;
 using BrareTra.Common;
 using BrareTra.RALNOTEC.BootstrapUI.Strategies;
 
+[assembly: BootstrapperApplication(typeof(BrareTra.RALNOTEC.BootstrapUI.InfiniteBootstrap))]
+
 namespace BrareTra.RALNOTEC.BootstrapUI
 {
     /// <summary>

@@ -8,6 +8,12 @@ using BrareTra.RALNOTEC.BootstrapUI.Infrastructure;
 
 namespace BrareTra.RALNOTEC.BootstrapUI
 {
+    internal enum InstallWorkflowType
+    {
+        Install,
+        Modify,
+    }
+
     internal class InstallWorkflow : BaseChangeModel
     {
         private BootstrapperApplication _bootstrap;
@@ -61,6 +67,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI
                 }
             }
 
+            CurrentPage.PreviousStep = CurrentPage.Step; // the first page has no Back
             CurrentPage.Refresh();
         }
 

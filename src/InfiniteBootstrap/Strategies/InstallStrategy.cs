@@ -17,7 +17,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Strategies
             if (this.IsSilent)
             {
                 // do sil silently (in compliant with the command line)
-                this.Dispatcher.InvokeShutdown();
+                _bootstrap.Engine.Plan(LaunchAction.Install);
             }
             else
             {

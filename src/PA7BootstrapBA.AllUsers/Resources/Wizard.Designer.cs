@@ -75,6 +75,15 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The HTTP or SSL port is already in use. Please choose other ports..
+        /// </summary>
+        public static string ErrorPortsInUse {
+            get {
+                return Wizard.ResourceManager.GetString("ErrorPortsInUse", Wizard.resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to A reboot is required before you can install or uninstall this version of the product. Setup will now exit..
         /// </summary>
         public static string ErrorRebootPending {

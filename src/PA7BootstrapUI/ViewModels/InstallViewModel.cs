@@ -21,7 +21,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
         private BootstrapperApplication _bootstrap;
 
-        private InstallWorkflow _workflow;
+        private BootstrapUI.InstallWorkflow _workflow;
 
         private InstallerConfig _installConfig;
 
@@ -42,7 +42,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
             Bootstrapper.Engine.Log(LogLevel.Verbose, "install view model constructor.");
 
-            _workflow = new InstallWorkflow(_installConfig, _bootstrap, messageService);
+            _workflow = new BootstrapUI.InstallWorkflow(_installConfig, _bootstrap, messageService);
             _workflow.PropertyChanged += this.DoWorkflowPropertyChanged;
 
             this.ExitCommand         = new RelayCommand(() => this.OnRequestExit());

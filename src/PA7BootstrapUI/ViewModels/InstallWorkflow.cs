@@ -20,6 +20,14 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
         Summary,
         Progress,
         Complete,
+        LicenseAgreement,
+        Welcome,
+        SelectInstallFolder,
+        SetHTTPPorts,
+        AskClientUrl,
+        InstallSummary,
+        ModifyInstallSummary,
+        InstallProgress,
     }
 
     internal class InstallWorkflow : INotifyPropertyChanged

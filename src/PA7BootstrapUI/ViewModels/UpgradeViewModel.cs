@@ -61,7 +61,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
         public void StartUpgrade()
         {
-            _bootstrap.Engine.Apply(IntPtr.Zero);
+            _bootstrap.Engine.Plan(LaunchAction.Install);
         }
 
         #endregion
