@@ -80,7 +80,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.BurnHost
             {
                 return number;
             }
-            if (text.Contains(".") && Version.TryParse(text, out version))
+            if (Version.TryParse(text, out version))
             {
                 return version;
             }
