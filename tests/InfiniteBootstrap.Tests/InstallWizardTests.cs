@@ -104,6 +104,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Tests
         [Fact]
         public void ModifyOpensOnItsSummary()
         {
+            _config.InstallFolder = null;
             _config.PreviousConfig = _config.Copy();
             InstallViewModel wizard = this.CreateWizard(_config);
             Assert.IsType<ModifyInstallSummaryViewModel>(wizard.CurrentPage);
@@ -114,6 +115,25 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Tests
             wizard.MoveNextCommand.Execute(null);
             Assert.IsType<InstallProgressViewModel>(wizard.CurrentPage);
             Assert.Equal(LaunchAction.Install, Assert.Single(_engine.Plans));
+
+            // planning with no install folder passes an empty one
+            ((IBootstrapperApplication)_bootstrap).OnPlanBegin(2);
+            Assert.Equal("", _engine.Variables["PAInstallFolder"]);
+        }
+
+        [Fact]
+        public void LinearWorkflowGoesBackOnePage()
+        {
+            ViewModels.InstallWorkflow workflow = new ViewModels.InstallWorkflow(_config, _bootstrap, null);
+            workflow.MoveNext();
+            workflow.MoveNext();
+            workflow.MoveNext();
+            Assert.IsType<IISOptionsViewModel>(workflow.CurrentPage);
+
+            workflow.MovePrevious();
+            Assert.IsType<DestinationFolderViewModel>(workflow.CurrentPage);
+            workflow.MovePrevious();
+            Assert.IsType<PrerequisiteViewModel>(workflow.CurrentPage);
         }
 
         [Fact]

@@ -164,7 +164,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
             Bootstrapper.Engine.Log(LogLevel.Verbose, "DoPlanBegin:" + e.PackageCount.ToString());
             Bootstrapper.Engine.Log(LogLevel.Verbose, "DoPlanBegin PAE install folder:" + installFolder);
 
-            bool webFolderExists = Directory.Exists(Path.Combine(installFolder, "web"));
+            bool webFolderExists = !String.IsNullOrEmpty(installFolder) && Directory.Exists(Path.Combine(installFolder, "web"));
 
             Bootstrapper.Engine.Log(LogLevel.Verbose, "DoPlanBegin PAE exist web folder:" + webFolderExists.ToString());
         }

@@ -108,7 +108,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
         public void MoveNext()
         {
-            if (_currentPageIndex + 1 < _pageModels.Count)
+            if (_currentPageIndex + 1 < _pageModels.Count && CurrentPage.Validate())
             {
                 _currentViewModel = _pageModels[_currentPageIndex + 1];
 
@@ -126,7 +126,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
                 _currentPageIndex -= 1;
 
-                ChangeCurrentPage(_currentViewModel.PreviousStep);
+                ChangeCurrentPage(_pageModels[_currentPageIndex + 1].PreviousStep);
             }
         }
 
@@ -187,7 +187,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
                     }
             }
 
-            _currentViewModel.PreviousStep = _pageModels[_currentPageIndex].PreviousStep;
+            _currentViewModel.PreviousStep = _pageModels[Math.Max(_currentPageIndex - 1, 0)].Step;
 
             OnPropertyChanged("CurrentPage");
         }

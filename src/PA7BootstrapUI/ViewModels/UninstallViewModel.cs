@@ -147,11 +147,17 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
         private void DoApply_Complete(object sender, ApplyCompleteEventArgs e)
         {
+            if (e.Status < 0)
+            {
+                ShowMessage(Resources.InstallProgress.UnexpectedError);
+            }
+
             InfiniteBootstrap.BootstrapperDispatcher.InvokeShutdown();
         }
 
         private void DoError(object sender, ErrorEventArgs e)
         {
+            ShowMessage(e.ErrorMessage);
         }
         #endregion
     }
