@@ -10,8 +10,8 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Strategies
         #region Methods
         public override void Run()
         {
-            Version piVersion = _installConfig.PAWVersion;
-            string paVersion = String.Format("v{0}.{1}.{2}", piVersion.Major, piVersion.Minor, piVersion.Build);
+            Version pawVersion = _installConfig.PAWVersion;
+            string paVersion = String.Format("v{0}.{1}.{2}", pawVersion.Major, pawVersion.Minor, pawVersion.Build);
 
             string message = String.Format(Resources.Prerequisite.Instructions, paVersion);
 

@@ -57,8 +57,8 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
             PrerequisiteViewModel preVM = new PrerequisiteViewModel(installConfig, messageService);
             _pageModels.Add(preVM);
 
-            DestinationFolderViewModel i386VM = new DestinationFolderViewModel(installConfig, messageService);
-            _pageModels.Add(i386VM);
+            DestinationFolderViewModel destinationVM = new DestinationFolderViewModel(installConfig, messageService);
+            _pageModels.Add(destinationVM);
 
             IISOptionsViewModel portsVM = new IISOptionsViewModel(installConfig, messageService);
             _pageModels.Add(portsVM);

@@ -30,7 +30,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
             _bootstrap.DetectPackageComplete += this.DoUninstallDetectionComplete;
             _bootstrap.PlanBegin += this.DoPlanBegin;
             _bootstrap.PlanComplete += this.DoPlanComplete;
-            _bootstrap.ApplyComplete += this.DoApply_Complete;
+            _bootstrap.ApplyComplete += this.DoApplyComplete;
             _bootstrap.Error += this.DoError;
 
             this.ExitCommand      = new RelayCommand(() => Environment.Exit(0));
@@ -145,7 +145,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
             }
         }
 
-        private void DoApply_Complete(object sender, ApplyCompleteEventArgs e)
+        private void DoApplyComplete(object sender, ApplyCompleteEventArgs e)
         {
             if (e.Status < 0)
             {

@@ -32,7 +32,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
 
             _bootstrap.PlanBegin += this.DoPlanBegin;
             _bootstrap.PlanComplete += this.DoPlanComplete;
-            _bootstrap.ApplyComplete += this.DoApply_Complete;
+            _bootstrap.ApplyComplete += this.DoApplyComplete;
             _bootstrap.Error += this.DoError;
 
             this.ExitCommand    = new RelayCommand(() => Environment.Exit(0));
@@ -123,7 +123,7 @@ namespace BrareTra.RALNOTEC.BootstrapUI.ViewModels
             }
         }
 
-        private void DoApply_Complete(object sender, ApplyCompleteEventArgs e)
+        private void DoApplyComplete(object sender, ApplyCompleteEventArgs e)
         {
             this.OnRequestExit();
         }
