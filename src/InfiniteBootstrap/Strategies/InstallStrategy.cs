@@ -29,10 +29,9 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Strategies
                         InstallViewModel viewModel = new InstallViewModel(_bootstrap, _installConfig, messageService);
                         view.DataContext = viewModel;
 
-                        EventHandler requestExitHandler = (EventHandler)((d, e) => view.Close());
-                        viewModel.RequestExit += requestExitHandler;
+                        viewModel.RequestExit += (d, e) => view.Close();
 
-                        view.Closed += (EventHandler)((closesender, closeargs) => this.Dispatcher.InvokeShutdown());
+                        view.Closed += (closesender, closeargs) => this.Dispatcher.InvokeShutdown();
                         
                         view.Show();
 

@@ -45,10 +45,9 @@ namespace BrareTra.RALNOTEC.BootstrapUI.Strategies
 
                         view.DataContext = viewModel;
 
-                        EventHandler requestExitHandler = (EventHandler)((d, e) => { this.Dispatcher.Invoke(() => view.Close()); });
-                        viewModel.RequestExit += requestExitHandler;
+                        viewModel.RequestExit += (d, e) => { this.Dispatcher.Invoke(() => view.Close()); };
 
-                        view.Closed += (EventHandler)((closesender, closeargs) => this.Dispatcher.InvokeShutdown());
+                        view.Closed += (closesender, closeargs) => this.Dispatcher.InvokeShutdown();
 
                         view.Show();
 
